@@ -13,6 +13,7 @@ using System.Windows;
 [assembly: AssemblyCopyright("Copyright 2013")]
 [assembly: AssemblyTrademark("")]
 [assembly: AssemblyCulture("")]
+[assembly: InternalsVisibleTo("Aegis.Tests")]
 
 // The ThemeInfo attribute describes where any theme specific and generic resource dictionaries can be found.
 // 1st parameter: where theme specific resource dictionaries are located

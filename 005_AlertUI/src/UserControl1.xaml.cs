@@ -1044,10 +1044,11 @@ namespace AlertUI
         }
 
         /// <summary>
-        /// Both sounds start together, one on each player.
+        /// Both sounds start together, one on each player, and the panel turns to the history.
         /// </summary>
         private void BtnRotateToHistory_Click(object sender, RoutedEventArgs e)
         {
+            ThripleGrid.Rotate();
             if (CheckMusicINI() == true)
             {
                 MediaPlayerMain.Open(new Uri("pack://siteoforigin:,,,/Alert/resource/Music/AlartSettingBeep.wav"));
@@ -1060,6 +1061,7 @@ namespace AlertUI
 
         private void BtnBack_Click(object sender, RoutedEventArgs e)
         {
+            ThripleGrid.Rotate();
             if (CheckMusicINI() == true)
             {
                 MediaPlayerMain.Open(new Uri("pack://siteoforigin:,,,/Alert/resource/Music/AlartSettingBeep.wav"));

@@ -75,7 +75,7 @@ namespace TurboGearUI
         /// Firmware item holding the level as 0, 1 or 2. The UI works in 1..3, so reads add 1 and
         /// writes use level minus 1.
         /// </summary>
-        private int SYSTEM_LEVEL_UP_ID = 0x0F0F0001;
+        private int SYSTEM_LEVEL_UP_ID = 0x0F080001;
 
         private uint GlobleRegMes;
         private int GlobleSystemLevelNumber;

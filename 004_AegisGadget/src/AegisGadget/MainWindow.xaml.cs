@@ -77,7 +77,7 @@ namespace AegisGadget
 		protected const double START_WINDOW_TOP_OFFSET = 100.0;
 		protected const double START_WINDOW_RIGHT_OFFSET = 3.0;
 
-		protected const string INI_RELATIVE_FOLDER = @"\ASUS\AEGIS\";
+		protected const string INI_RELATIVE_FOLDER = @"\BRIVERIA\AEGIS\";
 		protected const string INI_FILE_NAME = "System.ini";
 		protected const string INI_SECTION_SYSTEM = "System";
 		protected const string INI_KEY_CPU_USAGE = "CPU Loading";

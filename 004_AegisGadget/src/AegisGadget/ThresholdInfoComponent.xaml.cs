@@ -26,9 +26,18 @@ namespace AegisGadget
             Fan = 3,
         }
 
+        /// <summary>
+        /// What UpdateFromIni is told to read: Uptime is a value stored in thousandths (voltage).
+        /// </summary>
+        public enum UpdateValueType
+        {
+            All = 0,
+            Uptime = 1,
+        }
+
         #region member data
 
-        protected const string INI_RELATIVE_FOLDER = @"\ASUS\AEGIS\";
+        protected const string INI_RELATIVE_FOLDER = @"\BRIVERIA\AEGIS\";
         protected const string INI_FILE_NAME = "System.ini";
 
         protected const string INI_SECTION_TEMPERATURE = "Temperature";
@@ -407,7 +416,7 @@ namespace AegisGadget
         /// i = 1 divides the current value by 1000, as for voltage. Any other i reads it as is. The
         /// caller must pass the value that matches the type, because the type is not checked here.
         /// </summary>
-        public bool UpdateFromIni(int i = INI_START_NUMBER)
+        public bool UpdateFromIni(uint i = INI_START_NUMBER)
         {
             try
             {
