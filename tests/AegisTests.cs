@@ -78,5 +78,20 @@ namespace Aegis.Tests
             Assert.Null(Message.TranslateToMessage(new { Msg = 1, WParam = IntPtr.Zero }));
             Assert.Null(Message.TranslateToMessage(null));
         }
+
+        [Fact]
+        public void GadgetsReadTheMessageTheHostHandsOn()
+        {
+            Message host = new Message { Msg = 49301, WParam = (IntPtr)65538, LParam = (IntPtr)(-1610219520) };
+            AlertUI.Message alert = new AlertUI.Message();
+            TurboGearUI.Message turbo = new TurboGearUI.Message();
+
+            Assert.True(alert.RetrieveValue(host));
+            Assert.Equal(65538, alert.WParam.ToInt32());
+            Assert.True(turbo.RetrieveValue(host));
+            Assert.Equal(-1610219520, (int)turbo.LParam);
+            Assert.False(alert.RetrieveValue(new { Msg = 1, WParam = IntPtr.Zero, LParam = 0 }));
+            Assert.False(turbo.RetrieveValue(null));
+        }
     }
 }
