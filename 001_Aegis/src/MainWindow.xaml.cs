@@ -44,7 +44,7 @@ namespace Aegis
 		/// <summary>
 		/// The number after -mode, or 0 when it is missing or not a number.
 		/// </summary>
-		public static int GetStartMode(string[] args)
+		protected static int GetStartMode(string[] args)
 		{
 			try
 			{

@@ -70,7 +70,7 @@ namespace AEGIS_Threshold
         /// <summary>
         /// The enabled sensors of [Temperature-0] to [Temperature-(Count-1)].
         /// </summary>
-        internal static List<ThresholdDial> ReadTemperatureDials(string iniPath)
+        static List<ThresholdDial> ReadTemperatureDials(string iniPath)
         {
             List<ThresholdDial> dials = new List<ThresholdDial>();
             int count = (int)ReadDouble("Temperature", "Count", iniPath);
