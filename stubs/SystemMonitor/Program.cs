@@ -46,7 +46,8 @@ namespace SystemMonitor
             new[] { "SoundPlayer", "Switch=OFF" },
         };
 
-        static string Folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create) + "\\BRIVERIA\\AEGIS\\";
+        static string LocalAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+        static string Folder = LocalAppData + "\\BRIVERIA\\AEGIS\\";
         static string SystemIni = Folder + "System.ini";
         static Dictionary<int, TimeSpan> ProcessTimes = new Dictionary<int, TimeSpan>();
         static HashSet<string> Passed = new HashSet<string>();
@@ -54,7 +55,7 @@ namespace SystemMonitor
 
         static void Main()
         {
-            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BRIVERIA", "AEGIS"));
+            Directory.CreateDirectory(Path.Combine(LocalAppData, "BRIVERIA", "AEGIS"));
             foreach (string[] entry in Settings)
             {
                 WriteEntry(Folder + "Default.ini", entry, false);
