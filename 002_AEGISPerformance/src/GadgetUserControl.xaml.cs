@@ -405,10 +405,11 @@ namespace AEGIS_Performance
                                             ReadIniTemp,
                                             125,
                                             SystemIniPath);
-                // Used memory is the stored total minus the available figure. For example, 16384 -
-                // 4096 = 12288, which shows as 12 GB after dividing by 1024.
+                // Used memory is the stored total minus the available figure, both in KB. For
+                // example, 16777216 - 4194304 = 12582912 KB, which shows as 12 GB after dividing
+                // by 1024 twice.
                 double memory_used = _Memory_total - double.Parse(ReadIniTemp.ToString());
-                Memory_UsageText.Text = Math.Round(memory_used / 1024, 3, MidpointRounding.AwayFromZero).ToString() + " GB";
+                Memory_UsageText.Text = Math.Round(memory_used / 1024 / 1024, 3, MidpointRounding.AwayFromZero).ToString() + " GB";
                 Memory.Y_Point[0, Memory.TotalTime] = Memory.H_BG - (memory_used) * Memory.Unit_distance;
                 //internet usage
                 GetPrivateProfileString("System",

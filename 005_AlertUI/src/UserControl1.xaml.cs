@@ -739,8 +739,10 @@ namespace AlertUI
 
             HistoryPanel.Children.Clear();
             File.Delete(System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\BRIVERIA\AEGIS\alert.ini");
-            // This is reset so the history has to be read again after a clear.
+            // The count LoadAlertHistoryINI compares against is reset too, so the next alert.ini,
+            // which starts again at count=1, is drawn.
             HistoryINIHaveBeenRead = false;
+            BackUpHowManyHistory = 0;
 
             UInt32 GlobleRegMes = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
             // The history file is deleted before other parts are told by the broadcast.
