@@ -74,7 +74,8 @@ namespace AEGIS_Performance
 
         #region Interface Method
         /// <summary>
-        /// Returns true when the id is handled, and false for an unknown id or any exception.
+        /// Returns true when the id is handled, and false for an unknown id, a failed init or any
+        /// exception.
         /// </summary>
         public bool Command(uint commandid, object initData = null)
         {
@@ -82,8 +83,9 @@ namespace AEGIS_Performance
                 switch (commandid)
                 {
                     case (uint)((uint)mkSystem.EventID.GADGET_INIT):
+                        // A failed init answers false, so the host tries it again on the next show.
                         init_AEGIS_Performance();
-                        return true;
+                        return initIF;
                     case (uint)((uint)mkSystem.EventID.GADGET_SHOW):
                         // If GADGET_INIT was never sent, the first show runs init first.
                         if (!initIF)
@@ -271,7 +273,9 @@ namespace AEGIS_Performance
                 //init Timer.
                 timer.Interval = TimeSpan.FromSeconds(1);
                 // The handler is attached here, but the timer starts only from Command or the
-                // fade's Completed event.
+                // fade's Completed event. An init that failed after this line and runs again
+                // attaches it once only.
+                timer.Tick -= Getusagedata;
                 timer.Tick += Getusagedata;
 
                 ColorBrush.SetColorBrushData();
@@ -884,16 +888,16 @@ namespace AEGIS_Performance
                 // every tick.
                 if (temp_RX > Internet_RX._Max || temp_RX < (Internet_RX._Max - 1000))
                 {
-                    // The scale rounds up to the next multiple of 1000, and the label shows that
-                    // figure minus 0.5. A peak of 2350 gives ceil(2.35) = 3, a maximum of 3000 and
-                    // the label "2.5".
-                    double data = Math.Ceiling(temp_RX / 1000);
+                    // The scale rounds up to the next multiple of 1000, at least 1000, and the label
+                    // shows that figure minus 0.5. A peak of 2350 gives ceil(2.35) = 3, a maximum of
+                    // 3000 and the label "2.5"; a peak of 0 gives the starting 1000 and "0.5".
+                    double data = Math.Max(1, Math.Ceiling(temp_RX / 1000));
                     Internet_RXDataText.Text = (data - 0.5).ToString();
                     Internet_RX.changeMax((data) * 1000);
                 }
                 if (temp_TX > Internet_TX._Max || temp_TX < (Internet_TX._Max - 1000))
                 {
-                    double data = Math.Ceiling(temp_TX / 1000);
+                    double data = Math.Max(1, Math.Ceiling(temp_TX / 1000));
                     Internet_TXDataText.Text = (data - 0.5).ToString();
                     Internet_TX.changeMax((data) * 1000);                
                 }
