@@ -225,8 +225,10 @@ namespace AlertUI
             // only be touched on their dispatcher thread. Because of that, the image swap is
             // marshalled through Dispatcher.Invoke, and this call blocks until it has run.
             this.Dispatcher.Invoke(action, null);
-            ChangPNGTimer.Stop();
-            ChangPNGTimer.Close();
+            // The timer that fired is closed, not the one in ChangPNGTimer, which a newer message
+            // may already have replaced.
+            ((System.Timers.Timer)sender).Stop();
+            ((System.Timers.Timer)sender).Close();
         }
 
         protected void EnableApplyAndCancel(object sender, EventArgs e)

@@ -52,8 +52,9 @@ namespace AlertUI.Control
 
             //每10毫秒，檢查鼠標是否在螢幕位置上，如果沒有，才顯示gird
             TimerGridVisable = new System.Timers.Timer(1000);
-            // This overrides the 1000 passed to the constructor. Every 10 ms the timer checks
-            // ToolTipVisable; the grid stays Hidden until a MouseLeave handler clears that flag.
+            // This overrides the 1000 passed to the constructor. Every 10 ms, until the tooltip
+            // closes, the timer checks ToolTipVisable; the grid stays Hidden until a MouseLeave
+            // handler clears that flag.
             TimerGridVisable.Interval = 10;
             TimerGridVisable.Enabled = true;
             TimerGridVisable.Elapsed += new ElapsedEventHandler(TimedVisableEvent);
@@ -71,6 +72,8 @@ namespace AlertUI.Control
             };
             this.Dispatcher.Invoke(ACTIVEStreamInput);
             aTimer.Stop();
+            // The poll ends with the tooltip too, also when the pointer never left.
+            TimerGridVisable.Stop();
         }
 
         /*
