@@ -126,14 +126,19 @@ namespace PCinfoUI
                     if (CheckMusicINI())
                     {
                         BackingMusic.Open(new System.Uri("pack://siteoforigin:,,,/PC Info/resource/Music/Backing.wav"));
+                        // Detached first, so the track repeats once however often it is started.
+                        BackingMusic.MediaEnded -= (EventHandler)MediaPlayerRepeat;
                         BackingMusic.MediaEnded += (EventHandler)MediaPlayerRepeat;
                         BackingMusic.Play();
                     }
                     return true;
                 case Constants.CMD_HIDE_GADGET:
                     this.MainGrid.Visibility = Visibility.Hidden;
+                    // The refresh timer ends here; the next show starts a new one.
+                    if (m_updateDataTimer != null) m_updateDataTimer.Dispose();
                     return true;
                 case Constants.CMD_EXIT_GADGET:
+                    if (m_updateDataTimer != null) m_updateDataTimer.Dispose();
                     return true;
                 default:
                     return false;
@@ -401,6 +406,7 @@ namespace PCinfoUI
                 MediaPlayer.Play();
                 WriteVoiceINI("ON");
                 BackingMusic.Open(new System.Uri("pack://siteoforigin:,,,/PC Info/resource/Music/Backing.wav"));
+                BackingMusic.MediaEnded -= (EventHandler)MediaPlayerRepeat;
                 BackingMusic.MediaEnded += (EventHandler)MediaPlayerRepeat;
                 BackingMusic.Play();
             }
