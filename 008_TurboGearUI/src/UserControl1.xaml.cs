@@ -155,8 +155,9 @@ namespace TurboGearUI
             Dispatcher.Invoke(action, null);
 
             // Dispatcher.Invoke is synchronous, so the UI has been updated before the timer is
-            // stopped.
-            m_updateDataTimer.Stop();
+            // stopped. It is the timer that fired, which a newer execute may have replaced in
+            // m_updateDataTimer.
+            ((Timer)sender).Stop();
         }
 
         /// <summary>
@@ -204,10 +205,10 @@ namespace TurboGearUI
                 }
             };
             Dispatcher.Invoke(action, null);
-            // Fires once. A new timer is created for every level-up message, so this one is closed
-            // after use.
-            LevelUpTimer.Stop();
-            LevelUpTimer.Close();
+            // Fires once. A new timer is created for every level-up message, so this one, the
+            // sender and not a newer one in LevelUpTimer, is closed after use.
+            ((Timer)sender).Stop();
+            ((Timer)sender).Close();
         }
 
         #endregion
@@ -255,7 +256,8 @@ namespace TurboGearUI
                     Point17.Opacity = 0.300;
 
                     // Enabled = true already starts the timer, so Start is redundant but harmless.
-                    // Ticks every 400 ms until stopped.
+                    // Ticks every 400 ms until stopped; an earlier one ends first.
+                    if (MyTimer != null) MyTimer.Dispose();
                     MyTimer = new Timer();
                     MyTimer.Interval = TIMER_INTERVAL;
                     MyTimer.Enabled = true;
@@ -277,6 +279,8 @@ namespace TurboGearUI
                 // stop power ui
                 case 0x00010003:
                     MainGrid.Visibility = System.Windows.Visibility.Hidden;
+                    // The ring stops while hidden; the next execute starts a new timer.
+                    if (MyTimer != null) MyTimer.Dispose();
                     return true;
 
                 case 0x00010004:
