@@ -511,8 +511,9 @@ namespace Aegis.Controls
             try
             {
                 bool result = false;
-                // 設定開啟與否。
-                if (!GadgetButtonSetting.SetOpenState(m_mainDllControl.Id, isSelected))
+                // 設定開啟與否。 A button with no panel control has no id to save, but still
+                // animates and hides its mask below.
+                if (null != m_mainDllControl && !GadgetButtonSetting.SetOpenState(m_mainDllControl.Id, isSelected))
                 {
                     Debug.WriteLine("[BRIVERIA AEGIS] GadgetButton.HandleSelectedChangedEvent() : return false...");
                 }
