@@ -853,6 +853,8 @@ namespace AegisGadget
 					}
 				};
 				process.Start();
+				// Aegis runs on by itself; only this handle to it is released.
+				process.Dispose();
 			}
 			catch(Exception ex)
 			{

@@ -726,7 +726,10 @@ namespace AegisGadget
                 try
                 {
                     m_infoData = value;
-                    InfoContent = m_infoData.ToString();
+                    // Shown as UpdateToUI shows it: Fahrenheit when set, "--" for a broken fan.
+                    InfoContent = ((ThresholdInfoType.Temperature == m_infoType) && 1 == m_temperatureUnit)
+                        ? ((m_infoData * 9 / 5) + 32).ToString()
+                        : (ThresholdInfoType.Fan == m_infoType && m_infoData < 0) ? "--" : m_infoData.ToString();
                     UpdateForeground();
                 }
                 catch (System.Exception ex)
