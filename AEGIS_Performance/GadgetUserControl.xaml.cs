@@ -82,15 +82,15 @@ namespace AEGIS_Performance
             try {
                 switch (commandid)
                 {
-                    case (uint)((uint)mkSystem.EventID.GADGET_INIT):
+                    case (uint)mkSystem.EventID.GADGET_INIT:
                         // A failed init answers false, so the host tries it again on the next show.
                         init_AEGIS_Performance();
                         return initIF;
-                    case (uint)((uint)mkSystem.EventID.GADGET_SHOW):
+                    case (uint)mkSystem.EventID.GADGET_SHOW:
                         // If GADGET_INIT was never sent, the first show runs init first.
                         if (!initIF)
                         {
-                            Command((uint)((uint)mkSystem.EventID.GADGET_INIT), initData);
+                            Command((uint)mkSystem.EventID.GADGET_INIT, initData);
                         }
 
                         MainGrid.Visibility = Visibility.Visible;
@@ -129,7 +129,7 @@ namespace AEGIS_Performance
                         }
 
                         return true;
-                    case (uint)((uint)mkSystem.EventID.GADGET_HIDE):
+                    case (uint)mkSystem.EventID.GADGET_HIDE:
                         GetPrivateProfileString("SoundPlayer",
                                                 "Switch",
                                                 "0",
@@ -143,7 +143,7 @@ namespace AEGIS_Performance
                         }
                         MainGrid.Visibility = Visibility.Hidden;
                         return true;
-					case (uint)((uint)mkSystem.EventID.GADGET_REDRAW):
+					case (uint)mkSystem.EventID.GADGET_REDRAW:
 						return true;
 					default:
 						return false;
