@@ -245,11 +245,9 @@ namespace Aegis.Controls
             {
                 RotateAngle = angle;
 
-                // The 58 and 55 here are the icon's own size (GADGET_ICON_WIDTH and
-                // GADGET_ICON_HEIGHT). Subtracting half of each centres the image on the circle
-                // point.
-                double absX = this.Width / 2.0 + GADGET_ICON_POSITION_RADIUS * Math.Sin(angle / 180.0 * Math.PI) - 58.0 / 2;
-                double absY = this.Height / 2.0 - GADGET_ICON_POSITION_RADIUS * Math.Cos(angle / 180.0 * Math.PI) - 55.0 / 2;
+                // Subtracting half of the icon's own size centres the image on the circle point.
+                double absX = this.Width / 2.0 + GADGET_ICON_POSITION_RADIUS * Math.Sin(angle / 180.0 * Math.PI) - GADGET_ICON_WIDTH / 2;
+                double absY = this.Height / 2.0 - GADGET_ICON_POSITION_RADIUS * Math.Cos(angle / 180.0 * Math.PI) - GADGET_ICON_HEIGHT / 2;
 
                 // Adjusts the image margin.
                 BtnIconImg.Margin = new Thickness(absX, absY, 0, 0);

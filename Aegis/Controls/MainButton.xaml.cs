@@ -1,11 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Linq.Expressions;
-using System.Security.Cryptography;
-using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Reflection.Emit;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media.Animation;
@@ -214,8 +210,8 @@ namespace Aegis.Controls
           // below stay fixed.
           GadgetRotateAngle = 45;
           GadgetRotateAngleDelta = 90;
-          object O = TurboGear.Show( false );
-          object _O = TurboGear.Hide();
+          TurboGear.Show( false );
+          TurboGear.Hide();
         }
         else
         {
@@ -224,10 +220,10 @@ namespace Aegis.Controls
           GadgetButtonContainerGrid.Children.Add( GadgetButtons[0] );
         }
 
-        // Loads AnotherWay gadget button
-        MainDllControl AnotherWay = CommonTools.GetMainDllControlByName( "Threshold Setting" );
+        // Loads ThresholdSetting gadget button
+        MainDllControl ThresholdSetting = CommonTools.GetMainDllControlByName( "Threshold Setting" );
         GadgetButtons[1] = new GadgetButton();
-        GadgetButtons[1].SetMainDllControl( AnotherWay );
+        GadgetButtons[1].SetMainDllControl( ThresholdSetting );
         GadgetButtons[1].SetRotateAngle( GadgetRotateAngle );
         GadgetRotateAngle += GadgetRotateAngleDelta;
         GadgetButtonContainerGrid.Children.Add( GadgetButtons[1] );
@@ -268,12 +264,12 @@ namespace Aegis.Controls
         {
           // If the start mode is 0, we run the animation, and then we show/open the gadget buttons;
           // otherwise we show/open them at once
-          bool IsStartModeChanged = ( 0 == CommonTools.RootWindow.StartMode );
+          bool IsDefaultStartMode = ( 0 == CommonTools.RootWindow.StartMode );
           // In start mode 0, the content fades in over 1.8 seconds while both masks sweep.
           // ShowGadgetAnimationTimer_Elapsed then opens the gadgets after 1800 ms, by which point
           // both masks have finished. In any other mode the gadgets open at once without
           // animation.
-          if ( IsStartModeChanged )
+          if ( IsDefaultStartMode )
           {
             Storyboard ShowContentGridSB = this.FindResource( "ShowContentGridAnimationSB" ) as Storyboard;
             if ( null != ShowContentGridSB )
@@ -302,7 +298,7 @@ namespace Aegis.Controls
               m_gadgetButtons[0].SetSelected( true, false );
             }
             // The sixth control, when present, is shown together with the gadgets.
-            if ( !( CommonTools.MainDllControls.Count < 6 ) )
+            if ( CommonTools.MainDllControls.Count >= 6 )
             {
               CommonTools.MainDllControls[5].Show( false );
             }
@@ -414,19 +410,17 @@ namespace Aegis.Controls
     {
       try
       {
-        foreach ( object _ in GadgetButtonContainerGrid.Children )
+        foreach ( object child in GadgetButtonContainerGrid.Children )
         {
+          GadgetButton GB = child as GadgetButton;
+          if ( null == GB )
           {
-            GadgetButton GB = _ as GadgetButton;
-            if ( null == GB )
-            {
-              continue;
-            }
-            bool IsContain = GB.MyHitTest( point );
-            if ( IsContain )
-            {
-              return GB;
-            }
+            continue;
+          }
+          bool IsContain = GB.MyHitTest( point );
+          if ( IsContain )
+          {
+            return GB;
           }
         }
       }
@@ -660,17 +654,15 @@ namespace Aegis.Controls
       {
         // Moves are forwarded to every gadget button rather than only the one under the pointer,
         // so each button can work out for itself whether the pointer is over it.
-        foreach ( object _ in GadgetButtonContainerGrid.Children )
+        foreach ( object child in GadgetButtonContainerGrid.Children )
         {
+          GadgetButton GB = child as GadgetButton;
+          if ( null == GB )
           {
-            GadgetButton GB = _ as GadgetButton;
-            if ( null == GB )
-            {
-              continue;
-            }
-
-            GB.MyRaiseEvent( e );
+            continue;
           }
+
+          GB.MyRaiseEvent( e );
         }
       }
       catch ( System.Exception )
@@ -682,17 +674,15 @@ namespace Aegis.Controls
     {
       try
       {
-        foreach ( object _ in GadgetButtonContainerGrid.Children )
+        foreach ( object child in GadgetButtonContainerGrid.Children )
         {
+          GadgetButton GB = child as GadgetButton;
+          if ( null == GB )
           {
-            GadgetButton GB = _ as GadgetButton;
-            if ( null == GB )
-            {
-              continue;
-            }
-
-            GB.MyRaiseEvent( e );
+            continue;
           }
+
+          GB.MyRaiseEvent( e );
         }
       }
       catch ( System.Exception )
@@ -725,17 +715,15 @@ namespace Aegis.Controls
       try
       {
         // Leaving the overlay is passed to every gadget button, so none is left in a hover state.
-        foreach ( object _ in GadgetButtonContainerGrid.Children )
+        foreach ( object child in GadgetButtonContainerGrid.Children )
         {
+          GadgetButton GB = child as GadgetButton;
+          if ( null == GB )
           {
-            GadgetButton GB = _ as GadgetButton;
-            if ( null == GB )
-            {
-              continue;
-            }
-
-            GB.MyRaiseEvent( e );
+            continue;
           }
+
+          GB.MyRaiseEvent( e );
         }
       }
       catch ( System.Exception )
@@ -763,17 +751,15 @@ namespace Aegis.Controls
     {
       try
       {
-        foreach ( object _ in GadgetButtonContainerGrid.Children )
+        foreach ( object child in GadgetButtonContainerGrid.Children )
         {
+          GadgetButton GB = child as GadgetButton;
+          if ( null == GB )
           {
-            GadgetButton GB = _ as GadgetButton;
-            if ( null == GB )
-            {
-              continue;
-            }
-
-            GB.MyRaiseEvent( e );
+            continue;
           }
+
+          GB.MyRaiseEvent( e );
         }
       }
       catch ( System.Exception )

@@ -86,9 +86,6 @@ namespace Aegis.Controls {
 				//確認目前是否有進行slide滑出或是滑入的動作
 				if (true == this.m_isTolerable && false == this.m_controlTimer.Enabled)
 				{
-					const double TOUCH_SLIDE_TOLERABLE_Y = 50.0;
-					const double TOUCH_SLIDE_THRESHOLD_X = 50.0;
-
 					//計算按下到目前的距離
 					double offsetX = touchMovePoint.X - this.m_touchDownPoint.X;
 					double offsetY = touchMovePoint.Y - this.m_touchDownPoint.Y;
@@ -115,8 +112,6 @@ namespace Aegis.Controls {
 					}
 					else
 					{
-						const double TOUCH_SLIDE_ANIMATION_RATIO = 200.0;
-
 						// 確認是否超過最大滑出觸發距離
 						if (offsetX >= (this.TouchSlideMaskGrid.MaxWidth / 2.0))
 						{
