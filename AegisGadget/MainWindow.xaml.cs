@@ -232,7 +232,7 @@ namespace AegisGadget
 				m_turboGearHandlerTimer.AutoReset = false;
 				m_turboGearHandlerTimer.Elapsed += new ElapsedEventHandler(TurboGearHandlerTimer_Elapsed);
 				m_closeAppsWM = (int)Aegis.CommonFolder.CommonFunction.GetCloseAppsWM();
-				m_turboGearChangedEventMsg = (int)Aegis.CommonFolder.CommonFunction.GetRegisterWindowMessage("WM_BRIVERIA_BROADCAST_MESSAGE");
+				m_turboGearChangedEventMsg = (int)Aegis.CommonFolder.CommonFunction.GetRegisterWindowMessage(TurboGearControl.SYSTEM_LEVEL_UP_MESSAGE_STRING);
 				IntPtr handle = new WindowInteropHelper(this).Handle;
 				HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(WndProc));
 			}
@@ -418,7 +418,7 @@ namespace AegisGadget
 					// 8388608 - 4194304 = 4194304 KB, and 4194304 / 1024 gives 4096.000.
 					double memVal = (memoryTotal - memoryAvailable) / 1024.0;   // CHANGE! KB --> MB
 					// "F3" always gives three decimals, for example 1536.5 becomes "1536.500".
-					m_systemInfoControls[1] = memVal.ToString(String.Format("F3"));
+					m_systemInfoControls[1] = memVal.ToString("F3");
 					GetPrivateProfileString(INI_SECTION_SYSTEM, INI_KEY_INTERNET_RX, "", retVal, BUFFER_SIZE, m_iniFilePath);
 					m_systemInfoControls[2] = (double.Parse(retVal.ToString()) / INI_UPDATE_TIMER_INTERVAL).ToString();
 					GetPrivateProfileString(INI_SECTION_SYSTEM, INI_KEY_INTERNET_TX, "", retVal, BUFFER_SIZE, m_iniFilePath);
@@ -555,7 +555,7 @@ namespace AegisGadget
 				uint memoryTotal = GetPrivateProfileInt(INI_SECTION_SYSTEM, INI_KEY_MEMORY_TOTAL, 0, m_iniFilePath);
 				uint memoryAvailable = GetPrivateProfileInt(INI_SECTION_SYSTEM, INI_KEY_MEMORY_AVAILABLE, 0, m_iniFilePath);
 				double memVal = (memoryTotal - memoryAvailable) / 1024.0;   // CHANGE! KB --> MB
-				m_systemInfoControls[1] = memVal.ToString(String.Format("F3"));
+				m_systemInfoControls[1] = memVal.ToString("F3");
 				GetPrivateProfileString(INI_SECTION_SYSTEM, INI_KEY_INTERNET_RX, "", retVal, BUFFER_SIZE, m_iniFilePath);
 				m_systemInfoControls[2] = (double.Parse(retVal.ToString()) / INI_UPDATE_TIMER_INTERVAL).ToString();
 				GetPrivateProfileString(INI_SECTION_SYSTEM, INI_KEY_INTERNET_TX, "", retVal, BUFFER_SIZE, m_iniFilePath);
@@ -622,14 +622,14 @@ namespace AegisGadget
 				// are 0.
 				if(msg == m_closeAppsWM)
 				{
-					Application.Current.Shutdown((int)0);
+					Application.Current.Shutdown(0);
 				}
 
 				// Stop followed by Start restarts the 200 ms one-shot. A burst of matching
 				// messages therefore leads to a single UpdateTurboGear call, 200 ms after the last
 				// one.
 				if(msg == m_turboGearChangedEventMsg &&
-					lParam == (IntPtr)(-1610219520))
+					lParam == (IntPtr)TurboGearControl.SYSTEM_LEVEL_UP_CHANGED_LPARAM)
 				{
 					m_turboGearHandlerTimer.Stop();
 					m_turboGearHandlerTimer.Start();
@@ -847,7 +847,7 @@ namespace AegisGadget
 				{
 					StartInfo =
 					{
-						FileName = basePath + "Aegis.exe",
+						FileName = basePath + Aegis.CommonFolder.Constants.AEGIS_MATRIX_EXE_NAME,
 						Arguments = "-mode 1",
 						WorkingDirectory = basePath
 					}
@@ -883,7 +883,7 @@ namespace AegisGadget
 
 				if(TurboGearControl.IsInitialized)
 				{
-					if(false == TurboGearControl.SetValue((int)0))
+					if(false == TurboGearControl.SetValue(0))
 					{
 						Debug.WriteLine("[BRIVERIA AEGIS GADGET] MainWindow.TurboGearLevelOneTglBtn_Click() : TurboGearControl.SetValue() failed...");
 					}
@@ -915,7 +915,7 @@ namespace AegisGadget
 
 				if(TurboGearControl.IsInitialized)
 				{
-					if(false == TurboGearControl.SetValue((int)1))
+					if(false == TurboGearControl.SetValue(1))
 					{
 						Debug.WriteLine("[BRIVERIA AEGIS GADGET] MainWindow.TurboGearLevelTwoTglBtn_Click() : TurboGearControl.SetValue() failed...");
 					}
@@ -947,7 +947,7 @@ namespace AegisGadget
 
 				if(TurboGearControl.IsInitialized)
 				{
-					if(false == TurboGearControl.SetValue((int)2))
+					if(false == TurboGearControl.SetValue(2))
 					{
 						Debug.WriteLine("[BRIVERIA AEGIS GADGET] MainWindow.TurboGearLevelThreeTglBtn_Click() : TurboGearControl.SetValue() failed...");
 					}

@@ -256,7 +256,7 @@ namespace AegisGadget
 
                 list.Clear();
 
-                int number = 0;
+                int number = INI_START_NUMBER;
                 uint count = GetPrivateProfileInt(section, INI_KEY_COUNT, 0, m_iniFilePath);
 
                 // A missing or zero Count gives an empty list, not null.
@@ -413,10 +413,11 @@ namespace AegisGadget
         }
 
         /// <summary>
-        /// i = 1 divides the current value by 1000, as for voltage. Any other i reads it as is. The
-        /// caller must pass the value that matches the type, because the type is not checked here.
+        /// Uptime divides the current value by 1000, as for voltage. Any other value type reads it
+        /// as is. The caller must pass the value type that matches the reading, because the type is
+        /// not checked here.
         /// </summary>
-        public bool UpdateFromIni(uint i = INI_START_NUMBER)
+        public bool UpdateFromIni(uint valueType = (uint)UpdateValueType.All)
         {
             try
             {
@@ -434,7 +435,7 @@ namespace AegisGadget
                 }
 
                 GetPrivateProfileString(m_section, INI_KEY_INFO_DATA, "0", m_tempRetVal, BUFFER_SIZE, m_iniFilePath);
-                if (1 == i)
+                if ((uint)UpdateValueType.Uptime == valueType)
                 {
                     m_infoData = Convert.ToDouble(m_tempRetVal.ToString()) / 1000;
                 }

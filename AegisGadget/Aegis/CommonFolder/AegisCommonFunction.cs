@@ -145,7 +145,7 @@ namespace Aegis.CommonFolder
         {
             try
             {
-                IntPtr retVal = SendMessage((IntPtr)Constants.HWND_BROADCAST, msg, wParam, lParam);
+                SendMessage((IntPtr)Constants.HWND_BROADCAST, msg, wParam, lParam);
 
                 return true;
             }
@@ -164,7 +164,7 @@ namespace Aegis.CommonFolder
         {
             try
             {
-                IntPtr retVal = PostMessage((IntPtr)Constants.HWND_BROADCAST, msg, wParam, lParam);
+                PostMessage((IntPtr)Constants.HWND_BROADCAST, msg, wParam, lParam);
 
                 return true;
             }
