@@ -41,7 +41,7 @@ namespace AlertUI
             // Values longer than 254 characters come back truncated. A missing key returns the
             // empty default.
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
     }

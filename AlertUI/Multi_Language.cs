@@ -71,7 +71,7 @@ namespace AlertUI
                 else if (GetPrivateProfileString(_MainSection_, szLC, "", szBufferA, 255, szLangIni) != 0)
                 {
                     m_LanguageFile = szLangFile + "\\" + szBufferA + "\\" + szBufferA + ".ini";
-                    g_szCountryName = szBufferA.ToString(); ;
+                    g_szCountryName = szBufferA.ToString();
                 }
 
 

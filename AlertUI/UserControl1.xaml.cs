@@ -65,7 +65,7 @@ namespace AlertUI
             InitializeComponent();
 
             // RegisterWindowMessage returns the same id for the same string in every process of
-            // the session. The sender of the 65541 payload and the receivers of
+            // the session. The sender of the 0x00010005 payload and the receivers of
             // SendBroadcastMessage must use exactly this text.
             GlobleRegMes = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
             ReadDefaultSystemINI("System");
@@ -78,8 +78,8 @@ namespace AlertUI
             BtnHistoryClearText.Text = Multi_Language.Translate("Clear");
             HistroyText.Text = Multi_Language.Translate("Alert History");
 
-            // The history poll runs every 3 s. It is started on show (65538) and stopped on hide
-            // (65539), so alert.ini is read only while the panel is visible.
+            // The history poll runs every 3 s. It is started on show (0x00010002) and stopped on
+            // hide (0x00010003), so alert.ini is read only while the panel is visible.
             timer .Interval = new TimeSpan(0,0,3);
 
             timer.Tick += new EventHandler(OnTimedEvent);
@@ -90,14 +90,14 @@ namespace AlertUI
             switch (commandid)
             {
                 
-                case (65537):
+                case 0x00010001:
                     {
                         return true;
                     }
 
                     
 
-                case (65538):  //show
+                case 0x00010002:  //show
                     {
                         // arg must be a boxed Boolean or the cast throws. This flag gates only the
                         // three show sounds; the other sounds depend on CheckMusicINI alone.
@@ -115,7 +115,7 @@ namespace AlertUI
                         break;
                     }
 
-                case (65539): //hide
+                case 0x00010003: //hide
                     {
                        
 
@@ -137,7 +137,7 @@ namespace AlertUI
                 
 
 
-                case (65541):  //recive msg
+                case 0x00010005:  //recive msg
                     {
                         Message evn_ = new Message();
                         // A payload that RetrieveValue rejects is reported back as unhandled.
@@ -147,9 +147,9 @@ namespace AlertUI
                         }
                         else if (Convert.ToInt32(GlobleRegMes) == evn_.Msg)
                         {
-                            if (((IntPtr)evn_.WParam).ToInt32() == 65538)
+                            if (evn_.WParam.ToInt32() == 0x00010002)
                             {
-                                GlobleChangPngNumber = ((IntPtr)evn_.LParam).ToInt32();
+                                GlobleChangPngNumber = evn_.LParam.ToInt32();
                                 // This is a one-shot timer (AutoReset false) with the default 100
                                 // ms interval. The icon is changed from its Elapsed handler rather
                                 // than inline, and a new timer is created for each message.
@@ -163,7 +163,7 @@ namespace AlertUI
                         break;
                     }
 
-                case (65540):   //BG Click Close
+                case 0x00010004:   //BG Click Close
                     {
                         return true;
                     }
@@ -209,7 +209,6 @@ namespace AlertUI
            (
               delegate
               {
-                  ImageBrush brush = new ImageBrush();
                   if (GlobleChangPngNumber == 1)
                   {
                       ImgTemperature.Source = new BitmapImage(new Uri(new Uri("pack://siteoforigin:,,,"), "/Alert/resource/temperature_F.png"));
@@ -655,9 +654,8 @@ namespace AlertUI
         private void LoadAlertHistoryINI()
         {
             INIClass iniAlertHistoryFile = new INIClass();
-            String strPathAlert = "";
             //alert.ini的路徑
-            strPathAlert = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\BRIVERIA\AEGIS\alert.ini";
+            String strPathAlert = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\BRIVERIA\AEGIS\alert.ini";
 
             // With no alert.ini the tick returns early, so the current panel and
             // BackUpHowManyHistory stay as they are.
@@ -746,10 +744,9 @@ namespace AlertUI
             HistoryINIHaveBeenRead = false;
             BackUpHowManyHistory = 0;
 
-            UInt32 GlobleRegMes = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
             // The history file is deleted before other parts are told by the broadcast.
             // File.Delete does not throw when the file is already gone.
-            SendBroadcastMessage(GlobleRegMes, 65537, 0);
+            SendBroadcastMessage(GlobleRegMes, 0x00010001, 0);
         }
 
         private void BtnClear_MouseLeave(object sender, MouseEventArgs e)
@@ -807,8 +804,7 @@ namespace AlertUI
             BtnApplyText.Foreground = (Brush)bc.ConvertFrom("#4C22D5FF");
             BtnCancelText.Foreground = (Brush)bc.ConvertFrom("#4C22D5FF");
 
-            UInt32 GlobleRegMes = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
-            SendBroadcastMessage(GlobleRegMes, 65537, 0);
+            SendBroadcastMessage(GlobleRegMes, 0x00010001, 0);
 
         }
 

@@ -38,7 +38,7 @@ namespace AlertUI.Control
             ColorAnimation ca;
             // The animation below runs on this brush, so it has to be the Foreground assigned
             // last.
-            SolidColorBrush sb = new SolidColorBrush(Color.FromRgb((byte)168, (byte)41, (byte)45));//顯示的文字顏色
+            SolidColorBrush sb = new SolidColorBrush(Color.FromRgb(168, 41, 45));//顯示的文字顏色
             HistoryTEXT.Text = myHistoryText;
 
             if (HightLight)

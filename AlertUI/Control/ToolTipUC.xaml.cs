@@ -66,11 +66,11 @@ namespace AlertUI.Control
          */
         protected void OnTimedEvent(object sender, ElapsedEventArgs e)
         {
-            Action ACTIVEStreamInput = delegate()
+            Action action = delegate()
             {
                 ForToolTipClass.FinishToolTip = true;
             };
-            this.Dispatcher.Invoke(ACTIVEStreamInput);
+            this.Dispatcher.Invoke(action);
             aTimer.Stop();
             // The poll ends with the tooltip too, also when the pointer never left.
             TimerGridVisable.Stop();
@@ -81,7 +81,7 @@ namespace AlertUI.Control
          */
         protected void TimedVisableEvent(object sender, ElapsedEventArgs e)
         {
-            Action ACTIVEStreamInput = delegate()
+            Action action = delegate()
             {
                 if (!ForToolTipClass.ToolTipVisable)
                 {
@@ -92,7 +92,7 @@ namespace AlertUI.Control
                     TimerGridVisable.Stop();
                 }
             };
-            this.Dispatcher.Invoke(ACTIVEStreamInput);
+            this.Dispatcher.Invoke(action);
         }
 
         private void ToolTipGrid_PreviewMouseMove(object sender, MouseEventArgs e)
