@@ -35,7 +35,7 @@ namespace PCinfoUI
             // Values longer than 254 characters come back truncated. A missing file, section or
             // key yields the empty default.
             StringBuilder returnValue = new StringBuilder(255);
-            int result = GetPrivateProfileString(Section, Key, "", returnValue, 255, path);
+            GetPrivateProfileString(Section, Key, "", returnValue, 255, path);
             return returnValue.ToString();
         }
     }

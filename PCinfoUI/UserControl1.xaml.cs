@@ -1,6 +1,5 @@
 using PCinfoUI.Properties;
 using System;
-using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Net;
 using System.Runtime.InteropServices;
@@ -9,14 +8,13 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
 namespace PCinfoUI
 {
-    public partial class UserControl1 : UserControl, IComponentConnector
+    public partial class UserControl1 : UserControl
     {
         [DllImport("kernel32.dll")]
         public static extern int GetSystemDefaultLCID();
@@ -75,20 +73,20 @@ namespace PCinfoUI
         /// width, over 1.5 s; ClipToBounds turns that into a left-to-right reveal of the marker and
         /// labels.
         /// </summary>
-        private void DoubleAnimation_Completed()
+        private void MapAnimation()
         {
             DoubleAnimation doubleAnimation = new DoubleAnimation();
             doubleAnimation.From = 0.0;
             doubleAnimation.To = 1.0;
-            doubleAnimation.BeginTime = new TimeSpan?(TimeSpan.FromSeconds(0.0));
+            doubleAnimation.BeginTime = TimeSpan.FromSeconds(0.0);
             doubleAnimation.Duration = new Duration(TimeSpan.FromSeconds(1.0));
-            this.WorldMapImage.BeginAnimation(Image.OpacityProperty, (AnimationTimeline)doubleAnimation);
+            this.WorldMapImage.BeginAnimation(Image.OpacityProperty, doubleAnimation);
             DoubleAnimation doubleAnimation1 = new DoubleAnimation();
             doubleAnimation1.From = 0.0;
             doubleAnimation1.To = 481;
-            doubleAnimation1.BeginTime = new TimeSpan?(TimeSpan.FromSeconds(0.8));
+            doubleAnimation1.BeginTime = TimeSpan.FromSeconds(0.8);
             doubleAnimation1.Duration = new Duration(TimeSpan.FromSeconds(1.5));
-            this.WordGrid.BeginAnimation(Image.WidthProperty, (AnimationTimeline)doubleAnimation1);
+            this.WordGrid.BeginAnimation(Image.WidthProperty, doubleAnimation1);
         }
 
         /// <summary>
@@ -108,7 +106,7 @@ namespace PCinfoUI
                 // one second later.
                 case Constants.CMD_SHOW_GADGET:
                     this.MainGrid.Visibility = Visibility.Visible;
-                    this.DoubleAnimation_Completed();
+                    this.MapAnimation();
                     this.GetDayTEXT();
                     this.GetDayImage();
                     this.ChangeTIMEImage();
@@ -127,8 +125,8 @@ namespace PCinfoUI
                     {
                         BackingMusic.Open(new System.Uri("pack://siteoforigin:,,,/PC Info/resource/Music/Backing.wav"));
                         // Detached first, so the track repeats once however often it is started.
-                        BackingMusic.MediaEnded -= (EventHandler)MediaPlayerRepeat;
-                        BackingMusic.MediaEnded += (EventHandler)MediaPlayerRepeat;
+                        BackingMusic.MediaEnded -= MediaPlayerRepeat;
+                        BackingMusic.MediaEnded += MediaPlayerRepeat;
                         BackingMusic.Play();
                     }
                     return true;
@@ -146,21 +144,21 @@ namespace PCinfoUI
         }
 
         /// <summary>
-        /// Finds the user's home country as a two-letter ISO code (16 is GEOCLASS_NATION, 4 is
-        /// GEO_ISO2) and uses it as the section name in MapCountry.ini beside the executable.
+        /// Finds the user's home country as a two-letter ISO code and uses it as the section name in
+        /// MapCountry.ini beside the executable.
         /// </summary>
         public void LoadINIinfomation()
         {
             INIClass iniclass = new INIClass();
             string defaultfolder=System.AppDomain.CurrentDomain.BaseDirectory + @"PC Info\" + "MapCountry.ini";
             iniclass.IniFile(defaultfolder);
-            int geoId = UserControl1.GetUserGeoID(16);
+            int geoId = UserControl1.GetUserGeoID(GEOCLASS_NATION);
             int userDefaultLcid = UserControl1.GetUserDefaultLCID();
             StringBuilder lpGeoData = new StringBuilder(50);
-            UserControl1.GetGeoInfo(geoId, 4, lpGeoData, lpGeoData.Capacity, userDefaultLcid);
-            string text= lpGeoData.ToString();
-            string X = iniclass.IniReadValue(text, "X");
-            string Y = iniclass.IniReadValue(text, "Y");
+            UserControl1.GetGeoInfo(geoId, GEO_ISO2, lpGeoData, lpGeoData.Capacity, userDefaultLcid);
+            string countryCode = lpGeoData.ToString();
+            string X = iniclass.IniReadValue(countryCode, "X");
+            string Y = iniclass.IniReadValue(countryCode, "Y");
             // Both coordinates are required. A country with no section, or with either key
             // missing, hides the marker and clears the name.
             if ((X != "") && (Y != ""))
@@ -170,7 +168,7 @@ namespace PCinfoUI
                 // icon: X=100, Y=50 gives margin 91,41. Each value must parse as a number under
                 // the current culture, or Convert throws.
                 LocationPosistion.Margin = new Thickness(Convert.ToDouble(X) - 9, Convert.ToDouble(Y) - 9, 0, 0);
-                CountryName.Text = iniclass.IniReadValue(text, "Location").ToUpper();
+                CountryName.Text = iniclass.IniReadValue(countryCode, "Location").ToUpper();
             }
             else
             {
@@ -194,7 +192,7 @@ namespace PCinfoUI
             buttonAnimation.RepeatBehavior = RepeatBehavior.Forever;
             buttonAnimation.From = 1.0;
             buttonAnimation.To = 0.40;
-            this.LocationPosistion.BeginAnimation(Image.OpacityProperty, (AnimationTimeline)buttonAnimation);
+            this.LocationPosistion.BeginAnimation(Image.OpacityProperty, buttonAnimation);
         }
         public void GetDayTEXT()
         {
@@ -357,7 +355,6 @@ namespace PCinfoUI
         /// </summary>
         private void BtnVoice_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            ImageBrush imgbrush = new ImageBrush();
             if (VoiceONFlag)
             {
                 BtnVoice.Background = (ImageBrush)this.FindResource("voiceon_o");
@@ -369,7 +366,6 @@ namespace PCinfoUI
         }
         private void BtnVoice_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            ImageBrush imgbrush = new ImageBrush();
             if (VoiceONFlag)
             {
                 BtnVoice.Background = (ImageBrush)this.FindResource("voiceon_n");
@@ -386,7 +382,6 @@ namespace PCinfoUI
         /// </summary>
         private void BtnVoice_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ImageBrush imgbrush = new ImageBrush();
             if (VoiceONFlag)
             {
                 VoiceONFlag = false;
@@ -406,8 +401,8 @@ namespace PCinfoUI
                 MediaPlayer.Play();
                 WriteVoiceINI("ON");
                 BackingMusic.Open(new System.Uri("pack://siteoforigin:,,,/PC Info/resource/Music/Backing.wav"));
-                BackingMusic.MediaEnded -= (EventHandler)MediaPlayerRepeat;
-                BackingMusic.MediaEnded += (EventHandler)MediaPlayerRepeat;
+                BackingMusic.MediaEnded -= MediaPlayerRepeat;
+                BackingMusic.MediaEnded += MediaPlayerRepeat;
                 BackingMusic.Play();
             }
         }
