@@ -19,11 +19,11 @@ namespace TurboGearUI {
 		/// </summary>
 		public static Message TranslateToMessage(object obj) {
 		    try {
-		        var Msg = new Message();
-                if (Msg.RetrieveValue(obj) == false)
+		        var message = new Message();
+                if (message.RetrieveValue(obj) == false)
 					return null;
 
-		        return Msg;
+		        return message;
             }
 		    catch (Exception) {
 		        return null;

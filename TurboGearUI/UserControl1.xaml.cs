@@ -12,7 +12,7 @@ using System.Windows.Media.Animation;
 
 namespace TurboGearUI
 {
-    public partial class UserControl1 : UserControl, System.Windows.Markup.IComponentConnector
+    public partial class UserControl1 : UserControl
     {
         #region Declare DLL≫ACPI
 
@@ -62,9 +62,9 @@ namespace TurboGearUI
         private const double INIT_TIMER_INTERVAL = 400.0;
 
         private const double TIMER_INTERVAL = 400.0;
-        private Timer m_updateDataTimer;
+        private Timer m_initialACPITimer;
         private Timer LevelUpTimer;
-        private Timer MyTimer;
+        private Timer RingTimer;
         private bool initIF = false;
 
         public bool Turbo1ClickFlag = false;
@@ -106,16 +106,16 @@ namespace TurboGearUI
             // marshalled to the dispatcher thread.
             Action action = delegate
             {
-                IntPtr pdwValue = (IntPtr)0;
+                IntPtr pdwValue = IntPtr.Zero;
                 ACPI_GetItemValue(SYSTEM_LEVEL_UP_ID, ref pdwValue);
 
                 // Stored 0 becomes level 1, and 2 becomes level 3. A stored value outside 0..2
                 // falls into the hover indices of ClickTrubo and matches no case in the switch
                 // below.
-                ClickTrubo(((System.IntPtr)pdwValue).ToInt32() + 1);
-                ChangePointPNG(((System.IntPtr)pdwValue).ToInt32() + 1);
+                ClickTrubo(pdwValue.ToInt32() + 1);
+                ChangePointPNG(pdwValue.ToInt32() + 1);
 
-                switch (((System.IntPtr)pdwValue).ToInt32() + 1)
+                switch (pdwValue.ToInt32() + 1)
                 {
                     case 1:
                         Turbo1ClickFlag = true;
@@ -156,7 +156,7 @@ namespace TurboGearUI
 
             // Dispatcher.Invoke is synchronous, so the UI has been updated before the timer is
             // stopped. It is the timer that fired, which a newer execute may have replaced in
-            // m_updateDataTimer.
+            // m_initialACPITimer.
             ((Timer)sender).Stop();
         }
 
@@ -233,12 +233,12 @@ namespace TurboGearUI
                 case 0x00010002:
                     // Unboxing: arg must be a boxed bool, or this throws.
                     PlayMusic = (bool)arg;
-                    // Shown first so the INI read in CPUHzFromACPI can hide it again when count is
-                    // "0".
+                    // Shown first so the INI read in LoadTurboGearSettings can hide it again when
+                    // count is "0".
                     MainGrid.Visibility = System.Windows.Visibility.Visible;
 
 
-                    // Starting ramp of brightness around the ring. DataTimer_Elapsed rotates these
+                    // Starting ramp of brightness around the ring. RingTimer_Elapsed rotates these
                     // values to make the moving glow.
                     Point2.Opacity = 0.200;
                     Point3.Opacity = 0.300;
@@ -257,30 +257,30 @@ namespace TurboGearUI
 
                     // Enabled = true already starts the timer, so Start is redundant but harmless.
                     // Ticks every 400 ms until stopped; an earlier one ends first.
-                    if (MyTimer != null) MyTimer.Dispose();
-                    MyTimer = new Timer();
-                    MyTimer.Interval = TIMER_INTERVAL;
-                    MyTimer.Enabled = true;
-                    MyTimer.AutoReset = true;
-                    MyTimer.Elapsed += new ElapsedEventHandler(DataTimer_Elapsed);
-                    MyTimer.Start();
-                    CPUHzFromACPI();
+                    if (RingTimer != null) RingTimer.Dispose();
+                    RingTimer = new Timer();
+                    RingTimer.Interval = TIMER_INTERVAL;
+                    RingTimer.Enabled = true;
+                    RingTimer.AutoReset = true;
+                    RingTimer.Elapsed += new ElapsedEventHandler(RingTimer_Elapsed);
+                    RingTimer.Start();
+                    LoadTurboGearSettings();
                     //Initial ACPI
-                    this.m_updateDataTimer = new Timer();
+                    this.m_initialACPITimer = new Timer();
                     // Short one-shot delay so the firmware read and first animation run off this
                     // call, after the INI settings above are applied.
-                    this.m_updateDataTimer.Interval = 100.0;
-                    this.m_updateDataTimer.Enabled = true;
-                    this.m_updateDataTimer.AutoReset = false;
-                    this.m_updateDataTimer.Elapsed += new ElapsedEventHandler(this.InitialACPI_Elapsed);
-                    this.m_updateDataTimer.Start();
+                    this.m_initialACPITimer.Interval = 100.0;
+                    this.m_initialACPITimer.Enabled = true;
+                    this.m_initialACPITimer.AutoReset = false;
+                    this.m_initialACPITimer.Elapsed += new ElapsedEventHandler(this.InitialACPI_Elapsed);
+                    this.m_initialACPITimer.Start();
                     return true;
 
                 // stop power ui
                 case 0x00010003:
                     MainGrid.Visibility = System.Windows.Visibility.Hidden;
                     // The ring stops while hidden; the next execute starts a new timer.
-                    if (MyTimer != null) MyTimer.Dispose();
+                    if (RingTimer != null) RingTimer.Dispose();
                     return true;
 
                 case 0x00010004:
@@ -288,8 +288,7 @@ namespace TurboGearUI
 
                 case 0x00010005:
                     Message msg = new Message();
-                    bool flag = msg.RetrieveValue(arg);
-                    if (!flag)
+                    if (!msg.RetrieveValue(arg))
                     {
                         return false;
                     }
@@ -299,11 +298,11 @@ namespace TurboGearUI
                     {
                         // Only this exact lParam, compared as a signed 32-bit value, triggers a
                         // re-read of the level.
-                        if ((int)msg.LParam == -1610219520) //LEVEL UP
+                        if ((int)msg.LParam == unchecked((int)0xA0060000)) //LEVEL UP
                         {
-                            IntPtr pdwValue = (IntPtr)0;
+                            IntPtr pdwValue = IntPtr.Zero;
                             ACPI_GetItemValue(SYSTEM_LEVEL_UP_ID, ref pdwValue);
-                            GlobleSystemLevelNumber = ((System.IntPtr)pdwValue).ToInt32() + 1;
+                            GlobleSystemLevelNumber = pdwValue.ToInt32() + 1;
 
                             // No Interval is set, so the System.Timers.Timer default of 100 ms
                             // applies.
@@ -327,20 +326,18 @@ namespace TurboGearUI
         /// </summary>        
         public static bool SendBroadcastMessage(uint msg, int wParam, int lParam)
         {
-            bool result;
             try
             {
                 // 0xFFFF is HWND_BROADCAST: the message is posted to every top-level window.
                 PostMessage((IntPtr)0xFFFF, msg, wParam, lParam);
                 // true means only that the call did not throw. The return value of PostMessage is
                 // not examined.
-                result = true;
+                return true;
             }
             catch (Exception)
             {
-                result = false;
+                return false;
             }
-            return result;
         }
 
         /// <summary>
@@ -348,28 +345,25 @@ namespace TurboGearUI
         /// </summary>        
         public static uint GetRegisterWindowMessage(string msgString)
         {
-            uint result;
             try
             {
-                result = RegisterWindowMessage(msgString);
+                return RegisterWindowMessage(msgString);
             }
             catch (Exception)
             {
                 // RegisterWindowMessage also returns 0 on failure, so callers see 0 for both
                 // cases.
-                result = 0u;
+                return 0u;
             }
-            return result;
         }
 
         /// <summary>
         /// Read turbo gear settings from the INI file
         /// </summary>
-        private void CPUHzFromACPI()
+        private void LoadTurboGearSettings()
         {
             INIClass myINIClass = new INIClass();
-            string strINI = "";
-            strINI = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\BRIVERIA\AEGIS\System.ini";
+            string strINI = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\BRIVERIA\AEGIS\System.ini";
             myINIClass.IniFile(strINI);
 
             string myStr = myINIClass.IniReadValue("Turbo Gear", "count");
@@ -409,7 +403,6 @@ namespace TurboGearUI
 
         private void ClickTrubo(int WhichTrubo)
         {
-            ImageBrush myRadImageBrush = new ImageBrush();
             BrushConverter bc = new BrushConverter();
             // Values outside 1..12 change nothing.
             switch (WhichTrubo)
@@ -495,11 +488,10 @@ namespace TurboGearUI
             Turbo3ClickFlag = false;
             ChangePointPNG(1);
             // Level 1 is stored as 0; see the +1 when reading.
-            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, (int)0x00000000);//send turbo setting to system
-            // Same name always yields the same id, so registering on every click is stable.
-            uint num = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
-            // 65537 is 0x00010001; other programs receive it through the broadcast.
-            SendBroadcastMessage(num, 65537, 0);
+            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, 0x00000000);//send turbo setting to system
+            // Same name always yields the same id, so registering on every click is stable. Other
+            // programs receive 0x00010001 through the broadcast.
+            SendBroadcastMessage(RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg"), 0x00010001, 0);
             var anim1 = new CircleAnimation(1);
             anim1.Margin = new System.Windows.Thickness(-270, 30, 0, 0);
             PointGrid.Children.Add(anim1);
@@ -539,9 +531,8 @@ namespace TurboGearUI
             Turbo2ClickFlag = false;
             Turbo1ClickFlag = false;
             ChangePointPNG(3);
-            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, (int)0x00000002);//send turbo setting to system
-            uint num = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
-            SendBroadcastMessage(num, 65537, 0);
+            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, 0x00000002);//send turbo setting to system
+            SendBroadcastMessage(RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg"), 0x00010001, 0);
             var anim1 = new CircleAnimation(3);
             anim1.Margin = new System.Windows.Thickness(270, 30, 0, 0);
             PointGrid.Children.Add(anim1);
@@ -568,7 +559,7 @@ namespace TurboGearUI
         /// overwrite each value before it is copied. Example: after the first tick Point2 = 0.3
         /// (old Point17) and Point3 = 0.2 (old Point2).
         /// </summary>
-        protected void DataTimer_Elapsed(object sender, ElapsedEventArgs e)
+        protected void RingTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             Action action = delegate
             {
@@ -611,7 +602,6 @@ namespace TurboGearUI
         /// </summary>
         private void ChangePointPNG(int TurboIndex)
         {
-            ImageBrush myRadImageBrush = new ImageBrush();
             switch (TurboIndex)
             {
                 case 1:
@@ -680,9 +670,8 @@ namespace TurboGearUI
             Turbo3ClickFlag = false;
             ChangePointPNG(2);
             // Level 2 is stored as 1.
-            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, (int)0x00000001);//send turbo setting to system
-            uint num = RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg");
-            SendBroadcastMessage(num, 65537, 0);
+            ACPI_SetItemValue(SYSTEM_LEVEL_UP_ID, 0x00000001);//send turbo setting to system
+            SendBroadcastMessage(RegisterWindowMessage("BRIVERIA AEGIS Message - Send Msg"), 0x00010001, 0);
             var anim1 = new CircleAnimation(2);
             anim1.Margin = new System.Windows.Thickness(0, 30, 0, 0);
             PointGrid.Children.Add(anim1);
