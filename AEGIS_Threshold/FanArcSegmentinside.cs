@@ -19,8 +19,8 @@ namespace AEGIS_Threshold
             // The unboxing cast throws unless the bound value is a boxed double.
             double va = 360 - (double)values;
 
-            double vb = 46.5 + 46.5 * Math.Sin((double)va * 3.14 / 180);
-            double vc = 46.5 + 46.5 * Math.Cos((double)va * 3.14 / 180);
+            double vb = 46.5 + 46.5 * Math.Sin(va * 3.14 / 180);
+            double vc = 46.5 + 46.5 * Math.Cos(va * 3.14 / 180);
 
             return new Point(vb, vc);
         }
@@ -46,11 +46,9 @@ namespace AEGIS_Threshold
         {
             double va = 360 - (double)values;
 
-            double vb = 46.5 + 46.5 * Math.Sin((double)va * 3.14 / 180);
-            double vc = 46.5 + 46.5 * Math.Cos((double)va * 3.14 / 180);
+            double vb = 46.5 + 46.5 * Math.Sin(va * 3.14 / 180);
 
-            bool Isbigger = vb > 46.5;
-            return Isbigger;
+            return vb > 46.5;
         }
 
         public object ConvertBack(object value,

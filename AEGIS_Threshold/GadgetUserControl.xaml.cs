@@ -145,7 +145,7 @@ namespace AEGIS_Threshold
                 dialGrid.ReleaseMouseCapture();
                 ThresholdDial dial = (ThresholdDial)dialGrid.DataContext;
                 WritePrivateProfileString(dial.Section, "Default", dial.Threshold.ToString(), SystemIniPath);
-                PostMessage((IntPtr)0xFFFF, RegisterWindowMessage(Constants.MSTR_SEND_MSG), 65537, 0);
+                PostMessage((IntPtr)0xFFFF, RegisterWindowMessage(Constants.MSTR_SEND_MSG), 0x00010001, 0);
             }
             catch (Exception)
             {
