@@ -473,22 +473,7 @@ namespace AegisGadget
                         InfoTitle = m_infoName;
                     }
 
-                    // m_infoData stays in Celsius. Only the displayed text is converted, so the
-                    // thresholds are compared in Celsius. For example, 50 C shows as 122.
-                    if ((ThresholdInfoType.Temperature == m_infoType) && 1 == m_temperatureUnit)
-                    {
-                        // f=9/5C+32
-                        InfoContent = ((m_infoData * 9 / 5) + 32).ToString();
-                    }
-                    else if (ThresholdInfoType.Fan == m_infoType && m_infoData < 0)
-                    {
-						InfoContent = "--";
-                    }	
-                    else
-                    {
-                        InfoContent = m_infoData.ToString();
-                    }
-					
+                    InfoContent = GetInfoContentText();
                     bResult = UpdateForeground();
                 };
 
@@ -507,6 +492,25 @@ namespace AegisGadget
         #endregion
 
         #region protected methods
+
+        /// <summary>
+        /// m_infoData stays in Celsius. Only the displayed text is converted, so the thresholds are
+        /// compared in Celsius. For example, 50 C shows as 122. A negative fan speed shows "--".
+        /// </summary>
+        protected string GetInfoContentText()
+        {
+            if ((ThresholdInfoType.Temperature == m_infoType) && 1 == m_temperatureUnit)
+            {
+                // f=9/5C+32
+                return ((m_infoData * 9 / 5) + 32).ToString();
+            }
+            else if (ThresholdInfoType.Fan == m_infoType && m_infoData < 0)
+            {
+                return "--";
+            }
+
+            return m_infoData.ToString();
+        }
 
         /// <summary>
         /// The path is set even when this returns false, so later calls skip this method and read
@@ -727,10 +731,8 @@ namespace AegisGadget
                 try
                 {
                     m_infoData = value;
-                    // Shown as UpdateToUI shows it: Fahrenheit when set, "--" for a broken fan.
-                    InfoContent = ((ThresholdInfoType.Temperature == m_infoType) && 1 == m_temperatureUnit)
-                        ? ((m_infoData * 9 / 5) + 32).ToString()
-                        : (ThresholdInfoType.Fan == m_infoType && m_infoData < 0) ? "--" : m_infoData.ToString();
+                    // Shown as UpdateToUI shows it.
+                    InfoContent = GetInfoContentText();
                     UpdateForeground();
                 }
                 catch (System.Exception ex)
